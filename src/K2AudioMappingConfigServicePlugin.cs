@@ -158,12 +158,17 @@ namespace Atlas.SoftwareConfiguration.Services
                     mappingData = (AudioMappingConfigurationData)serializer.Deserialize(fileStream);
                 }
 
-                // This replacement happens only after a successful read. After a
-                // SecurityException, the method returns null.
+                // This replacement happens after a successful read; a missing file gets one in
+                // its catch. After a SecurityException, the method returns null.
                 if (null == mappingData)
                 {
                     mappingData = new AudioMappingConfigurationData();
                 }
+            }
+            catch (FileNotFoundException)
+            {
+                // Nothing has been saved yet.
+                mappingData = new AudioMappingConfigurationData();
             }
             catch (SecurityException securirtyEx)
             {

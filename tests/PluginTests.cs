@@ -30,6 +30,8 @@ namespace Backend.Tests
             try
             {
                 Assert.True(plugin.Initialize());
+                File.Delete(@"C:\profile\config\audioMapping.xml");
+                Assert.NotNull(Client().RetrieveAudioMappingConfigurationData());
                 Client().SaveAudioMappingConfigurationData(new AudioMappingConfigurationData
                 {
                     Mappings = new List<AudioMapping>
