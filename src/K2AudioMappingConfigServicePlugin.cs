@@ -133,9 +133,9 @@ namespace Atlas.SoftwareConfiguration.Services
                     serializer.Serialize(fileStream, mappingData, ns);
                 }
             }
-            catch (SecurityException securirtyEx)
+            catch (SecurityException securityEx)
             {
-                LoggerHelper.WriteMessage("Audio Mapping Save-Security Exception" + securirtyEx.Message, EventSeverity.Error);
+                LoggerHelper.WriteMessage("Audio Mapping Save-Security Exception" + securityEx.Message, EventSeverity.Error);
             }
             catch (SerializationException serEx)
             {
@@ -170,9 +170,9 @@ namespace Atlas.SoftwareConfiguration.Services
                 // Nothing has been saved yet.
                 mappingData = new AudioMappingConfigurationData();
             }
-            catch (SecurityException securirtyEx)
+            catch (SecurityException securityEx)
             {
-                LoggerHelper.WriteMessage("Audio Mapping Get-Security Exception" + securirtyEx.Message, EventSeverity.Error);
+                LoggerHelper.WriteMessage("Audio Mapping Get-Security Exception" + securityEx.Message, EventSeverity.Error);
             }
 
             return mappingData;
