@@ -26,8 +26,8 @@ namespace Atlas.SoftwareConfiguration.Services
             {
                 LoggerHelper.WriteMessage("@ENTRY" + "Initializing K2AudioMappingConfig service.", EventSeverity.Info);
 
-                _svcType = new K2AudioMappingConfigurator();
-                _svcHost = new ServiceHost(_svcType);
+                _svcInstance = new K2AudioMappingConfigurator();
+                _svcHost = new ServiceHost(_svcInstance);
 
                 var enumConvertFix = new StringifiedEnumDataContractSurrogate(true);
                 // The surrogate has to be attached before Open, because the host description
@@ -70,7 +70,7 @@ namespace Atlas.SoftwareConfiguration.Services
         #endregion IDataPlugin Interface Members
 
         ServiceHost _svcHost;
-        K2AudioMappingConfigurator _svcType;
+        K2AudioMappingConfigurator _svcInstance;
     }
 
 
